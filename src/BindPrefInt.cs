@@ -1,0 +1,37 @@
+using UnityEngine;
+
+[RequireComponent(typeof(UILabel))]
+public class BindPrefInt : MonoBehaviour
+{
+    public PlayerPrefsExt.PrefKeys bindedKey;
+    public string textFormat;
+    private UILabel label;
+
+    private void Start()
+    {
+        this.label = this.GetComponent<UILabel>();
+        // If textFormat is left empty, the label's text from the editor becomes the format, so it
+        // should contain {0}.
+        if (this.textFormat == string.Empty)
+        {
+            this.textFormat = this.label.text;
+        }
+        // Subscribed but never removed, so the static event keeps a reference after this component
+        // is destroyed.
+        PlayerPrefsExt.onPrefChanged += new PlayerPrefsExt.PrefChanged(this.HandleonPrefChanged);
+        this.UpdateText();
+    }
+
+    private void HandleonPrefChanged(PlayerPrefsExt.PrefKeys key, string newValue)
+    {
+        if (key == this.bindedKey)
+        {
+            this.UpdateText();
+        }
+    }
+
+    private void UpdateText()
+    {
+        this.label.text = string.Format(this.textFormat, PlayerPrefsExt.GetInt(this.bindedKey, 0));
+    }
+}

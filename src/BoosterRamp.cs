@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class BoosterRamp : MonoBehaviour {
+
+	public float forceAmount = 100f;
+
+	void OnTriggerEnter(Collider other){
+		// VelocityChange ignores mass, so every bike gains forceAmount units/s along its own
+		// forward axis.
+		if (other.tag == "Bike"){
+			other.GetComponent<Rigidbody>().AddForce(other.transform.forward * forceAmount, ForceMode.VelocityChange);
+		}
+	}
+}

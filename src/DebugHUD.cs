@@ -1,0 +1,103 @@
+using Holoville.HOTween;
+using System.Collections;
+using UnityEngine;
+
+public class DebugHUD : MonoBehaviour
+{
+    public bool showFps = true;
+    public bool keepActive = true;
+    public bool silent;
+    public string[] filterCategories;
+    private UILabel _output;
+    private static DebugHUD _instance;
+    private Hashtable _debugCategories;
+
+    private void Awake()
+    {
+        if (this.keepActive)
+        {
+            Object.DontDestroyOnLoad(this.gameObject);
+        }
+        this._output = this.GetComponent<UILabel>();
+        // Unity overloads bool for objects, so this is a null or destroyed check.
+        if (!(bool) this._output)
+        {
+            this._output = this.GetComponentInChildren<UILabel>();
+        }
+        // SetActive(false) does not stop Awake, so the code below still runs with _output null.
+        if (this._output == null)
+        {
+            Debug.LogError("DebugHUD > GuiText component not found");
+            this.gameObject.SetActive(false);
+        }
+        if (this.silent)
+        {
+            Object.Destroy(this._output.gameObject);
+            Object.Destroy(this);
+        }
+        else
+        {
+            if (this.showFps)
+            {
+                this.gameObject.AddComponent(typeof(HUDFPS));
+            }
+            // Log calls do nothing until a non-silent instance has woken up.
+            DebugHUD._instance = this;
+            this._debugCategories = new Hashtable();
+            this._output.text = string.Empty;
+        }
+    }
+
+    public static void Log(string text)
+    {
+        if (DebugHUD._instance == null)
+        {
+            return;
+        }
+        DebugHUD.Log("general", text);
+    }
+
+    public static void Log(string category, string text)
+    {
+        if (DebugHUD._instance == null)
+        {
+            return;
+        }
+        if (_instance.filterCategories.Length > 0)
+        {
+            string[] filterCategories = _instance.filterCategories;
+            int index = 0;
+            while (index < filterCategories.Length)
+            {
+                if (!(filterCategories[index] == category))
+                {
+                    ++index;
+                }
+                else
+                {
+                    // Each category keeps only its newest text. A Hashtable does not promise any
+                    // order for the lines it shows.
+                    _instance._debugCategories[(object) category] = (object) text;
+                    break;
+                }
+            }
+        }
+        else
+        {
+            _instance._debugCategories[(object) category] = (object) text;
+        }
+        return;
+    }
+
+    private void Update()
+    {
+        string str = string.Empty;
+        foreach (string text in (IEnumerable) _instance._debugCategories.Values)
+        {
+            str = str + text + "\n";
+        }
+        _instance._output.text = str;
+        // Writes the whole overlay to the console every frame.
+        Debug.Log(str);
+    }
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class HUDFPS : MonoBehaviour
+{
+    public float updateInterval = 0.5f;
+    private float accum;
+    private int frames;
+    private float timeleft;
+
+    private void Start()
+    {
+        this.timeleft = this.updateInterval;
+    }
+
+    private void Update()
+    {
+        this.timeleft -= Time.deltaTime;
+        // Multiplying by timeScale scales the rate with game speed, and gives 0 while paused.
+        this.accum += Time.timeScale / Time.deltaTime;
+        ++this.frames;
+        if ((double) this.timeleft <= 0.0)
+        {
+            float num = this.accum / (float) this.frames;
+            string text = string.Format("{0:F2} FPS", (object) num);
+            DebugHUD.Log("FPS", text);
+            this.timeleft = this.updateInterval;
+            this.accum = 0.0f;
+            this.frames = 0;
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+
+[RequireComponent(typeof(Rigidbody))]
+public class SpiderController : MonoBehaviour
+{
+    public Transform[] walkPoints;
+    public float walkSpeed = 5f;
+    public float turnSpeed = 10f;
+    private int targetPointIndex;
+    private Transform targetPoint;
+
+    private void Start()
+    {
+        // Destroy is deferred to the end of the frame, so the index below still runs. With an
+        // empty array it throws.
+        if (this.walkPoints.Length < 2) {
+            Debug.LogWarning("SpiderController > need at least 2 points to play");
+            Object.Destroy(this.gameObject);
+        }
+        this.targetPoint = this.walkPoints[targetPointIndex];
+    }
+
+    private void Update()
+    {
+        // Once the body is no longer kinematic (for example after a knock-over), physics takes
+        // over and this walker removes itself.
+        if (!this.GetComponent<Rigidbody>().isKinematic) {
+            Object.Destroy(this);
+        } else {
+            Vector3 targetDirection = this.targetPoint.position - this.transform.position;
+            targetDirection = targetDirection.normalized;
+            float num = Vector3.Angle(targetDirection, this.transform.forward);
+            if ((double)Mathf.Abs(num) > 0.100000001490116)
+            {
+                this.transform.rotation = Quaternion.RotateTowards(this.transform.rotation,  Quaternion.LookRotation(targetDirection), this.turnSpeed * Time.deltaTime);
+            }
+            else
+            {
+                this.transform.position = this.transform.position + this.transform.forward * this.walkSpeed * Time.deltaTime;
+                // Counts a point as reached within one fixed step of travel. With walkSpeed 5 and
+                // a 0.02 step that is 0.1 units.
+                if ((double) Vector3.Distance(this.transform.position, this.targetPoint.position) < (double) this.walkSpeed * (double) Time.fixedDeltaTime)
+                {
+                    ++this.targetPointIndex;
+                    if (this.targetPointIndex >= this.walkPoints.Length)
+                    {
+                        this.targetPointIndex = 0;
+                    }
+                    this.targetPoint = this.walkPoints[this.targetPointIndex];
+                }
+            }
+        }
+    }
+}
