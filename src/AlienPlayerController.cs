@@ -55,6 +55,7 @@ public class AlienPlayerController : MonoBehaviour
         player = GetComponent<Player>();
         player.onFire += OnActionFire;
         player.onJump += OnActionJump;
+        player.onHealthDecrease += HandleonHealthDecrease;
 
         if (GameRoot.instance != null) GameRoot.Game.onGameEnd += HandleonGameEnd;
 
@@ -80,6 +81,7 @@ public class AlienPlayerController : MonoBehaviour
     {
         player.onFire -= OnActionFire;
         player.onJump -= OnActionJump;
+        player.onHealthDecrease -= HandleonHealthDecrease;
 
         if (GameRoot.instance != null) GameRoot.Game.onGameEnd -= HandleonGameEnd;
     }

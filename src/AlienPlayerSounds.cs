@@ -28,6 +28,7 @@ public class AlienPlayerSounds : MonoBehaviour
 
         player.onPlayerHealed += HandleonPlayerHealed;    
         player.onPlayerReloaded += HandleonPlayerReloaded;
+        player.onHealthDecrease += HandleonHealthDecrease;
         
         isIdle = false;
     }
@@ -80,6 +81,7 @@ public class AlienPlayerSounds : MonoBehaviour
     {
         player.onPlayerHealed -= HandleonPlayerHealed;    
         player.onPlayerReloaded -= HandleonPlayerReloaded;
+        player.onHealthDecrease -= HandleonHealthDecrease;
     }
     
     void PlaySoundOneShot(AudioClip sound)

@@ -192,7 +192,7 @@ public class GameState : StateBase {
         base.StopAllCoroutines();
         GameRoot.Ads.ShowMissionEndAds(null);
         ClearMission();
-        endGamePopup.SetActive(true);
+        endGamePopup.GetComponent<EndGameUI>().ShowResult(endType, finalScore);
     }
     private void HandleonGameUnpaused() {
         hudScreen.SetActive(true);

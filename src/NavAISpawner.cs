@@ -153,8 +153,8 @@ public class NavAISpawner : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Pooled objects are reused with their old rotation and existing onDeath hookup; only new
-	/// instances subscribe.
+	/// Pooled objects are reused with their old rotation; every spawn subscribes to onDeath, since
+	/// DespawnSingle detaches it.
 	/// </summary>
 	private void SpawnAt(Vector3 position){
 		GameObject zombie;
@@ -165,12 +165,12 @@ public class NavAISpawner : MonoBehaviour {
 			zombie.SetActive(true);
 		} else {
 			zombie = (GameObject)Instantiate(zombiePrefab[Random.Range(0, zombiePrefab.Length)], position, Quaternion.AngleAxis(Random.Range(0f, 360f), Vector3.up));		
+		}
 
-			//attach to damage manager callbacks
-			DamageManager dm = zombie.GetComponent<DamageManager>();
-			if (dm != null){
-				dm.onDeath += HandleonDeath;
-			}
+		//attach to damage manager callbacks
+		DamageManager dm = zombie.GetComponent<DamageManager>();
+		if (dm != null){
+			dm.onDeath += HandleonDeath;
 		}
 		
 		zombies.Add(zombie);
@@ -237,8 +237,7 @@ public class NavAISpawner : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Detaches onDeath here, yet SpawnAt reattaches only to new instances, so recycled enemies
-	/// lose the handler.
+	/// Detaches onDeath here; SpawnAt attaches it again when the enemy is taken from the pool.
 	/// </summary>
 	protected void DespawnSingle(GameObject zombie){
 		//detach from damage manager callback

@@ -8,11 +8,13 @@ public class Player : MonoBehaviour {
 
 	public delegate void ActionDelegate();
 	public delegate void SimpleActionDelegate();
+	public delegate void HealthDelegate(int decrease, int total);
 
 	public event ActionDelegate onJump;
 	public event ActionDelegate onFire;
 	public event SimpleActionDelegate onPlayerHealed;
 	public event SimpleActionDelegate onPlayerReloaded;
+	public event HealthDelegate onHealthDecrease;
 
 	public int maxHealth;
 	public bool isAutoFire;
@@ -56,6 +58,9 @@ public class Player : MonoBehaviour {
 	public void ApplyDamage(int amount){
 		health -= amount;
 		health = health < 0 ? 0 : health;
+		if (onHealthDecrease != null){
+			onHealthDecrease(amount, health);
+		}
 	}
 
 	public void Heal(int amount){

@@ -45,8 +45,8 @@ public class VirtualInput {
 	}
 
 	/// <summary>
-	/// A plain class gets no Unity messages, so these frame methods are never called by the engine
-	/// and buttonDownData keeps its initial false unless set elsewhere.
+	/// A plain class gets no Unity messages, so these frame methods are never called by the engine;
+	/// SetButton raises the down flag instead.
 	/// </summary>
 	void Update(){
 		for (int i = 0; i < buttonCount; i++) {
@@ -79,9 +79,10 @@ public class VirtualInput {
 	}
 
 	/// <summary>
-	/// Sets only the held state; the down flag is left alone.
+	/// Sets the held state; the down flag is true while the button has just gone from up to held.
 	/// </summary>
 	static public void SetButton(Button button, bool value){
+		instance.buttonDownData[(int)button] = value && !instance.buttonData[(int)button];
 		instance.buttonData[(int)button] = value;
 	}
 }

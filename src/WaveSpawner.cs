@@ -5,7 +5,7 @@ using UnityEngine;
 /// the next.
 /// </summary>
 [RequireComponent(typeof(AudioSource))]
-public class WaveSpawner : ZombieSpawner {
+public class WaveSpawner : NavAISpawner {
 
 	public float waveTimeout;
 	public int waveStartSize = 5;

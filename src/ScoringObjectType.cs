@@ -1,0 +1,10 @@
+public enum ScoringObjectType {
+    Ring,
+    Giraffe,
+    Rhino,
+    Zebra,
+    Elephant,
+    Car,
+    Pedestrian,
+    Military
+}
