@@ -178,6 +178,7 @@ public static class Scenes {
             Clips(animation, AlienPlayerController.BehaviourPattern.Land, 0.3f, "land"),
             Clips(animation, AlienPlayerController.BehaviourPattern.Hit, 0.5f, "hit")
         };
+        controller.animations[1].speed = player.yAxisStrength * controller.moveAnimationIncreaseFactor;
         AlienPlayerSounds sounds = go.AddComponent<AlienPlayerSounds>();
         sounds.whenHit = Host.Asset<AudioClip>("WhenHit", 1f);
         sounds.lowHealth = Host.Asset<AudioClip>("LowHealth", 1f);
