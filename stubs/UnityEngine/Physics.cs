@@ -197,10 +197,12 @@ namespace UnityEngine {
             body.position += offset;
             Vector3 v = body.velocity;
             if (v[axis] * push < 0f) v[axis] = 0f;
-            // Resting on top of a solid collider: ground friction.
+            // Resting on top of a solid collider: sliding friction (Unity's default coefficient, 0.6) slows it.
             if (axis == 1 && push > 0f) {
-                v.x *= 0.9f;
-                v.z *= 0.9f;
+                Vector3 slide = new Vector3(v.x, 0f, v.z);
+                float drop = 0.6f * -gravity.y * Time.fixedDeltaTime;
+                slide = slide.magnitude > drop ? slide * (1f - drop / slide.magnitude) : Vector3.zero;
+                v = new Vector3(slide.x, v.y, slide.z);
             }
             body.velocity = v;
         }
