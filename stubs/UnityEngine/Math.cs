@@ -42,8 +42,6 @@ public struct Vector3 {
         set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; }
     }
     public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-    public static Vector3 Scale(Vector3 a, Vector3 b) => new(a.x * b.x, a.y * b.y, a.z * b.z);
-    public static Vector3 Normalize(Vector3 v) => v.normalized;
     public static float Angle(Vector3 a, Vector3 b) {
         float d = MathF.Sqrt(a.sqrMagnitude * b.sqrMagnitude);
         return d < 1e-15f ? 0f : MathF.Acos(Mathf.Clamp(Dot(a, b) / d, -1f, 1f)) * Mathf.Rad2Deg;
@@ -63,15 +61,9 @@ public struct Vector2 {
     public float x, y;
     public Vector2(float x, float y) { this.x = x; this.y = y; }
     public static Vector2 zero => new(0, 0);
-    public static Vector2 one => new(1, 1);
     public float sqrMagnitude => x * x + y * y;
     public float magnitude => MathF.Sqrt(sqrMagnitude);
-    public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-    public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.x - b.x, a.y - b.y);
-    public static Vector2 operator -(Vector2 a) => new(-a.x, -a.y);
-    public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);
-    public static Vector2 operator *(float d, Vector2 a) => a * d;
     public static Vector2 operator /(Vector2 a, float d) => new(a.x / d, a.y / d);
     public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
     public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
@@ -151,48 +143,34 @@ public struct Matrix4x4 {
         m20 = n.M31; m21 = n.M32; m22 = n.M33; m23 = n.M34; m30 = n.M41; m31 = n.M42; m32 = n.M43; m33 = n.M44;
     }
     SN.Matrix4x4 Nm => new(m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33);
-    public static Matrix4x4 identity => new(SN.Matrix4x4.Identity);
     public static Matrix4x4 TRS(Vector3 pos, Quaternion rot, Vector3 s) {
         Vector3 c0 = rot * Vector3.right * s.x, c1 = rot * Vector3.up * s.y, c2 = rot * Vector3.forward * s.z;
         return new Matrix4x4 { m00 = c0.x, m10 = c0.y, m20 = c0.z, m01 = c1.x, m11 = c1.y, m21 = c1.z,
             m02 = c2.x, m12 = c2.y, m22 = c2.z, m03 = pos.x, m13 = pos.y, m23 = pos.z, m33 = 1f };
     }
     public Matrix4x4 inverse => SN.Matrix4x4.Invert(Nm, out var r) ? new(r) : new();
-    public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) => new(a.Nm * b.Nm);
     public Vector3 MultiplyVector(Vector3 v) => new(
         m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
     public Vector3 MultiplyPoint3x4(Vector3 p) => MultiplyVector(p) + new Vector3(m03, m13, m23);
-    public Vector3 MultiplyPoint(Vector3 p) => MultiplyPoint3x4(p) / (m30 * p.x + m31 * p.y + m32 * p.z + m33);
 }
 
 public static class Mathf {
-    public const float PI = MathF.PI, Infinity = float.PositiveInfinity, Epsilon = float.Epsilon;
+    public const float PI = MathF.PI;
     public const float Deg2Rad = PI / 180f, Rad2Deg = 180f / PI;
     public static float Abs(float f) => MathF.Abs(f);
-    public static int Abs(int i) => Math.Abs(i);
     public static float Sign(float f) => f >= 0f ? 1f : -1f;
     public static float Min(float a, float b) => a < b ? a : b;
     public static int Min(int a, int b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
     public static int Max(int a, int b) => a > b ? a : b;
     public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-    public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
     public static float Clamp01(float v) => Clamp(v, 0f, 1f);
     public static int FloorToInt(float f) => (int)MathF.Floor(f);
     public static int RoundToInt(float f) => (int)MathF.Round(f);
-    public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
-    public static float Floor(float f) => MathF.Floor(f);
-    public static float Sqrt(float f) => MathF.Sqrt(f);
     public static float Sin(float f) => MathF.Sin(f);
     public static float Cos(float f) => MathF.Cos(f);
-    public static float Atan2(float y, float x) => MathF.Atan2(y, x);
-    public static float Acos(float f) => MathF.Acos(f);
-    public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-    public static float MoveTowards(float cur, float target, float maxDelta) =>
-        Abs(target - cur) <= maxDelta ? target : cur + Sign(target - cur) * maxDelta;
     internal static string Fmt(string f, params float[] v) =>
         "(" + string.Join(", ", Array.ConvertAll(v, c => c.ToString(f, CultureInfo.InvariantCulture))) + ")";
-    public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
 }
 
 public static class Random {
@@ -201,12 +179,6 @@ public static class Random {
     public static float value => rng.Next(0x1000001) / 16777216f;
     public static float Range(float min, float max) => min + (max - min) * value;
     public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-    public static Vector3 insideUnitSphere { get {
-        while (true) {
-            var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-            if (v.sqrMagnitude <= 1f) return v;
-        }
-    } }
 }
 
 public struct Color {
@@ -214,19 +186,14 @@ public struct Color {
     public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public Color(float r, float g, float b) : this(r, g, b, 1f) { }
     public static Color white => new(1, 1, 1);
-    public static Color black => new(0, 0, 0);
-    public static Color red => new(1, 0, 0);
     public static Color green => new(0, 1, 0);
-    public static Color blue => new(0, 0, 1);
     public static Color gray => new(0.5f, 0.5f, 0.5f);
-    public static Color clear => new(0, 0, 0, 0);
     public override string ToString() => "RGBA" + Mathf.Fmt("F3", r, g, b, a);
 }
 
 public struct Ray {
     public Vector3 origin, direction;
     public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-    public Vector3 GetPoint(float d) => origin + direction * d;
 }
 
 public struct LayerMask {

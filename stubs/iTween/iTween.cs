@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class iTween : MonoBehaviour {
-    public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInSine, easeOutSine, easeInOutSine }
+    public enum EaseType { linear, easeInSine, easeOutSine, easeInOutSine }
 
     Vector3[] path;
     float[] dist;
@@ -64,9 +64,6 @@ public class iTween : MonoBehaviour {
 
     float Ease(float t) {
         switch (ease) {
-            case EaseType.easeInQuad: return t * t;
-            case EaseType.easeOutQuad: return t * (2f - t);
-            case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
             case EaseType.easeInSine: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
             case EaseType.easeOutSine: return Mathf.Sin(t * Mathf.PI / 2f);
             case EaseType.easeInOutSine: return (1f - Mathf.Cos(t * Mathf.PI)) / 2f;
