@@ -172,10 +172,8 @@ public class GameManager : MonoBehaviour {
 
     private void StopGame() {
         running = false;
-        if (currentMission != null) {
-            foreach (Task task in currentMission.tasks) {
-                task.Deactivate();
-            }
+        foreach (Task task in currentMission.tasks) {
+            task.Deactivate();
         }
     }
 

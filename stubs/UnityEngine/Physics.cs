@@ -85,8 +85,7 @@ namespace UnityEngine {
     public static class Physics {
         public const int DefaultRaycastLayers = ~(1 << 2);
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-        static HashSet<long> touching = new HashSet<long>();
-        static readonly Dictionary<Collider, long> ids = new Dictionary<Collider, long>();
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         static List<Collider> Colliders() {
             return Host.All<Collider>().FindAll(c => c.enabled);
@@ -155,15 +154,14 @@ namespace UnityEngine {
                     PushOut(body, col, other);
                 }
             }
-            HashSet<long> now = new HashSet<long>();
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++) {
                 for (int j = i + 1; j < colliders.Count; j++) {
                     Collider a = colliders[i], b = colliders[j];
                     Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
                     if ((ra == null && rb == null) || a.transform.root == b.transform.root || !Overlap(a, b, 0.01f)) continue;
-                    long key = Id(a) * 1000003L + Id(b);
-                    now.Add(key);
-                    if (touching.Contains(key)) continue;
+                    now.Add((a, b));
+                    if (touching.Contains((a, b))) continue;
                     if (a.isTrigger || b.isTrigger) {
                         Host.SendTo(a.gameObject, "OnTriggerEnter", b);
                         Host.SendTo(b.gameObject, "OnTriggerEnter", a);
@@ -205,11 +203,6 @@ namespace UnityEngine {
                 v = new Vector3(slide.x, v.y, slide.z);
             }
             body.velocity = v;
-        }
-
-        static long Id(Collider c) {
-            if (!ids.TryGetValue(c, out long id)) ids[c] = id = ids.Count + 1;
-            return id;
         }
     }
 }

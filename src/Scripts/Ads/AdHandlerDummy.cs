@@ -26,9 +26,7 @@ namespace Scripts.Ads {
         }
 
         public void ShowRewardVideo(Action successCallback) {
-            if (successCallback != null) {
-                successCallback();
-            }
+            successCallback();
             manager.OnAdClosed();
         }
 
