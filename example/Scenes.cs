@@ -169,6 +169,7 @@ public static class Scenes {
         Animation animation = go.AddComponent<Animation>();
         AlienPlayerController controller = go.AddComponent<AlienPlayerController>();
         controller.groundLayers = 1;
+        controller.jumpSpeed = 20f;
         controller.animations = new[] {
             Clips(animation, AlienPlayerController.BehaviourPattern.Idle, 2f, "idle"),
             Clips(animation, AlienPlayerController.BehaviourPattern.Walk, 1f, "walk", "trot", "run"),

@@ -23,11 +23,12 @@ public class DebugHUD : MonoBehaviour
         {
             this._output = this.GetComponentInChildren<UILabel>();
         }
-        // SetActive(false) does not stop Awake, so the code below still runs with _output null.
+        // SetActive(false) does not stop Awake, so it returns here.
         if (this._output == null)
         {
             Debug.LogError("DebugHUD > GuiText component not found");
             this.gameObject.SetActive(false);
+            return;
         }
         if (this.silent)
         {

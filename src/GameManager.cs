@@ -199,6 +199,7 @@ public class GameManager : MonoBehaviour {
 
     public void ResetGame() {
         StopGame();
+        GameRoot.Sound.StopMusic();
         SceneManager.LoadScene(Config.MenuLevelIndex);
     }
 

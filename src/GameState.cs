@@ -174,6 +174,7 @@ public class GameState : StateBase {
         taskProgressUI.ShowProgress(achievement, (float)achievement.progress / (float)achievement.count);
     }
     private void HandleonTaskProgress(Task task, int progress, int total) {
+        taskProgressUI.gameObject.SetActive(true);
         taskProgressUI.ShowProgress(task, (float)progress / (float)total);
     }
     private void HandleonTaskComplete(Task task, int progress, int total) {

@@ -15,8 +15,9 @@ public class HUDFPS : MonoBehaviour
     private void Update()
     {
         this.timeleft -= Time.deltaTime;
-        // Multiplying by timeScale scales the rate with game speed, and gives 0 while paused.
-        this.accum += Time.timeScale / Time.deltaTime;
+        // Multiplying by timeScale scales the rate with game speed; dividing by the real frame time
+        // gives 0 while paused.
+        this.accum += Time.timeScale / Time.unscaledDeltaTime;
         ++this.frames;
         if ((double) this.timeleft <= 0.0)
         {

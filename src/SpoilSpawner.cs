@@ -71,7 +71,7 @@ public class SpoilSpawner : MonoBehaviour
         GameObject gameObject = (GameObject) UnityEngine.Object.Instantiate(scoringObject.gameObject);
         gameObject.transform.parent = this.transform;
         gameObject.transform.position = this.spawnPoint.position;
-        if(this.spawnEffect != null) {
+        if(withEffect && this.spawnEffect != null) {
             this.spawnEffect.SetActive(true);
         }
         this.spawned = gameObject.GetComponent<ScoringObject>();

@@ -41,8 +41,9 @@ public class AdsTests {
         });
 
         Assert.False(menu.proVersionPopup.activeSelf);
-        Assert.Equal(2, Count(log, "sign-in is not available"));
-        Assert.DoesNotContain("need a signed-in user", log);
+        Assert.Equal(1, Count(log, "local user signed in"));
+        Assert.Contains("showing the leaderboard UI", log);
+        Assert.Contains("showing the achievements UI", log);
         Assert.Contains("open URL http://google.com", log);
         Assert.Contains("mediation test suite", log);
         Assert.Empty(Host.errors);

@@ -127,6 +127,7 @@ public class GameFlowTests {
         Cur.OnReturnToMenu();
         Host.Run(0.1f);
         Assert.True(((MenuState)GameRoot.instance.currentState).titleScreen.activeSelf);
+        Assert.False(GameRoot.Sound.musicSource.isPlaying);
     }
 
     [Fact]
@@ -149,6 +150,7 @@ public class GameFlowTests {
         G.achievements[0].DoComplete();
         TaskProgressUI ui = Cur.taskProgressUI;
         Walk(0.4f);
+        Assert.True(ui.gameObject.activeSelf);
         Assert.Equal("Task progress", ui.progressCaption.text);
         Assert.Equal("Destroy 2 Giraffe", ui.taskItem.captionLabel.text);
         Assert.Equal(0.5f, ui.taskProgress.value);
@@ -251,5 +253,21 @@ public class GameFlowTests {
     public void MissionListHidesSlotsBeyondTheMissionTasks() {
         GameState g = Play.StartGame(Map.FreePlay1);
         Assert.All(g.missionListUI.tasks, t => Assert.False(t.gameObject.activeSelf));
+    }
+
+    [Fact]
+    public void FreeplaySpawnOpensTheMissionListAndItsStartButtonStartsPlayOnce() {
+        GameState g = Play.StartGame(Map.FreePlay1);
+        Host.Build(() => new GameObject("FreeplaySpawn").AddComponent<FreeplaySpawn>());
+        Host.Frame();
+        Assert.True(g.missionListUI.gameObject.activeSelf);
+        G.LockControls();
+        g.OnMissionStart();
+        Assert.False(g.missionListUI.gameObject.activeSelf);
+        Assert.False(G.controlsLocked);
+        G.LockControls();
+        g.OnMissionStart();
+        Assert.True(G.controlsLocked);
+        Assert.Empty(Host.errors);
     }
 }

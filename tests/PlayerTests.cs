@@ -79,15 +79,19 @@ public class PlayerTests {
         AlienPlayerController c = game.player.GetComponent<AlienPlayerController>();
         foreach ((string button, Pattern pattern) in new[] { ("Fire1", Pattern.Attack), ("Jump", Pattern.Jump) }) {
             for (int i = 0; i < 6; i++) {
-                // 61 frames a round: each press lands on another of the 6 frame phases against the 0.02 s step
-                Host.Run(1f);
+                // 121 frames a round: each press lands on another of the 6 frame phases against the 0.02 s step
+                Host.Run(2f);
                 Host.Press(button);
                 Host.Frame();
                 Assert.Equal(pattern, c.pattern);
             }
         }
+        float ground = c.transform.position.y;
         Host.Run(c.jumpTime);
+        Assert.InRange(c.transform.position.y - ground, 0.5f, 2f);
+        Host.Run(2f);
         Assert.Equal(Pattern.Idle, c.pattern);
+        Assert.Equal(ground, c.transform.position.y, 0.01f);
         Assert.Equal(6, Count("attack"));
         Assert.Equal(6, Count("jump"));
     }
@@ -116,7 +120,7 @@ public class PlayerTests {
         Host.Run(0.1f);
         Assert.Equal(Pattern.Jump, c.pattern);
         pad.jumpButton.state = UIButtonColor.State.Normal;
-        Host.Run(1f);
+        Host.Run(2f);
         GameRoot.Game.LockControls();
         fires = 0;
         pad.fireButton.state = UIButtonColor.State.Pressed;

@@ -143,9 +143,8 @@ public class SpawnerTests {
         Host.Frame();
         ScoringObject spoil = Host.All<ScoringObject>().Find(o => o.transform.parent == s.transform);
         Assert.Equal(new Vector3(5f, 0f, 5f), spoil.transform.position);
-        Assert.True(effect.activeSelf);
-        GameRoot.Game.HitScoringObject(spoil);
         Assert.False(effect.activeSelf);
+        GameRoot.Game.HitScoringObject(spoil);
         Host.Run(2f);
         Assert.False(effect.activeSelf);
         Host.Run(0.2f);

@@ -106,12 +106,15 @@ public class WorldTests {
         Play.Reset();
         var body = Box(Vector3.zero, false).AddComponent<WakeOnTouch>().GetComponent<Rigidbody>();
         body.useGravity = false;
+        Animator animator = body.gameObject.AddComponent<Animator>();
         Box(Vector3.right, false);
         Host.Run(0.05f);
         Assert.True(body.isKinematic);
         Box(Vector3.left, false, "Player");
         Host.Run(0.05f);
-        Assert.True(!body.isKinematic && body.useGravity);
+        Assert.True(!body.isKinematic && body.useGravity && !animator.enabled);
+        // a 100 N kick for one 0.02 s step, 45 degrees down: 1.41 m/s, and two steps of gravity
+        Assert.InRange(body.velocity.y, -2f, -1.6f);
         Box(Vector3.forward * 3f, body: false).AddComponent<BoosterRamp>().forceAmount = 10f;
         var bike = Box(Vector3.forward * 4f, false, "Bike").GetComponent<Rigidbody>();
         bike.rotation = Quaternion.Euler(0f, 90f, 0f);
@@ -254,6 +257,10 @@ public class WorldTests {
     [Fact]
     public void DebugHudShowsFilteredLinesAndFpsUnlessSilent() {
         Play.Reset();
+        DebugHUD unlabelled = null;
+        Host.Build(() => unlabelled = New<DebugHUD>());
+        DebugHUD.Log("lost");
+        Assert.True(Host.errors.Count == 0 && !unlabelled.gameObject.activeSelf);
         UILabel hud = null, quiet = null;
         Host.Build(() => {
             (hud = New<UILabel>()).gameObject.AddComponent<DebugHUD>().filterCategories = new[] { "Car", "FPS" };
@@ -266,5 +273,11 @@ public class WorldTests {
         Host.Run(0.3f);
         Assert.Contains("60.00 FPS\n", hud.text);
         Assert.True(quiet == null);
+        Time.timeScale = 0f;
+        Host.Run(0.3f);
+        Time.timeScale = 1f;
+        Host.Run(0.45f);
+        // the first readout after the pause averages its frames in as 0 FPS
+        Assert.Matches(@"(^|\n)[1-5]\d\.\d\d FPS\n", hud.text);
     }
 }

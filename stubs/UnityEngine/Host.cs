@@ -31,8 +31,9 @@ namespace UnityEngine {
             pendingScene = null;
             frame = 1;
             fixedTime = 0f;
-            Time.time = Time.realtimeSinceStartup = Time.deltaTime = Time.smoothDeltaTime = 0f;
+            Time.time = Time.realtimeSinceStartup = Time.deltaTime = Time.smoothDeltaTime = Time.unscaledDeltaTime = 0f;
             Time.timeScale = 1f;
+            Social.localUser.authenticated = false;
             Input.Clear();
             Random.InitState(0);
             PlayerPrefs.Open(prefsPath);
@@ -106,6 +107,7 @@ namespace UnityEngine {
             }
             Time.time = endTime;
             Time.deltaTime = Time.smoothDeltaTime = dt * Time.timeScale;
+            Time.unscaledDeltaTime = dt;
             Send("Update");
             foreach (MonoBehaviour mb in Live()) {
                 foreach (Coroutine co in mb.routines.ToArray()) {

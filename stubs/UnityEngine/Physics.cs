@@ -48,10 +48,16 @@ namespace UnityEngine {
             velocity += force;
         }
 
+        // As in Unity's default: a force, falling off from the closest point of the body's collider, pushing at its centre.
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) {
-            Vector3 away = position - (explosionPosition - Vector3.up * upwardsModifier);
-            float falloff = explosionRadius > 0f ? Mathf.Clamp01(1f - away.magnitude / explosionRadius) : 1f;
-            AddForce(away.normalized * explosionForce * falloff, ForceMode.Impulse);
+            Collider col = GetComponent<Collider>();
+            Vector3 closest = col != null ? Vector3.Min(Vector3.Max(explosionPosition, col.min), col.max) : position;
+            Vector3 centre = col != null ? (col.min + col.max) * 0.5f : position;
+            float distance = Vector3.Distance(closest, explosionPosition);
+            if (explosionRadius > 0f && distance > explosionRadius) return;
+            float falloff = explosionRadius > 0f ? 1f - distance / explosionRadius : 1f;
+            Vector3 away = centre - (explosionPosition - Vector3.up * upwardsModifier);
+            AddForce(away.normalized * explosionForce * falloff, ForceMode.Force);
         }
 
         public void MovePosition(Vector3 newPosition) { position = newPosition; }

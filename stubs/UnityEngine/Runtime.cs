@@ -9,6 +9,7 @@ namespace UnityEngine {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float smoothDeltaTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
@@ -101,18 +102,19 @@ namespace UnityEngine {
         }
     }
 
-    // Sign-in and leaderboards: a plain stand-in where nobody is signed in.
+    // Sign-in and leaderboards: a plain stand-in that signs a local user in and names on the log the UI it would show.
     public static class Social {
         public static readonly LocalUser localUser = new LocalUser();
 
-        public static void ShowLeaderboardUI() { Debug.Log("Social > leaderboards need a signed-in user"); }
-        public static void ShowAchievementsUI() { Debug.Log("Social > achievements need a signed-in user"); }
+        public static void ShowLeaderboardUI() { Debug.Log("Social > showing the leaderboard UI"); }
+        public static void ShowAchievementsUI() { Debug.Log("Social > showing the achievements UI"); }
 
         public sealed class LocalUser {
-            public bool authenticated { get { return false; } }
+            public bool authenticated { get; internal set; }
             public void Authenticate(Action<bool> callback) {
-                Debug.Log("Social > sign-in is not available");
-                callback(false);
+                Debug.Log("Social > local user signed in");
+                authenticated = true;
+                callback(true);
             }
         }
     }
