@@ -49,8 +49,7 @@ public class AlienPlayerController : MonoBehaviour
         }
     }
     
-    // Start
-    void Start()
+    void OnEnable()
     {
         player = GetComponent<Player>();
         player.onFire += OnActionFire;
@@ -58,7 +57,11 @@ public class AlienPlayerController : MonoBehaviour
         player.onHealthDecrease += HandleonHealthDecrease;
 
         if (GameRoot.instance != null) GameRoot.Game.onGameEnd += HandleonGameEnd;
-
+    }
+    
+    // Start
+    void Start()
+    {
         pattern = BehaviourPattern.Idle;
         DoIdle();
     }
@@ -143,9 +146,9 @@ public class AlienPlayerController : MonoBehaviour
             {
                 AudioClip sound = animationDef.sounds[0];
                 
-                // A looping sound is only started when the source is idle and on another clip, so
-                // it is not restarted every frame.
-                if (GetComponent<AudioSource>().clip != sound && !GetComponent<AudioSource>().isPlaying)
+                // A looping sound is only started on another clip while the source is idle or
+                // looping another state's sound, so it is not restarted every frame.
+                if (GetComponent<AudioSource>().clip != sound && (!GetComponent<AudioSource>().isPlaying || GetComponent<AudioSource>().loop))
                 {
                     GetComponent<AudioSource>().clip = sound;
                     GetComponent<AudioSource>().loop = true;        
@@ -265,10 +268,9 @@ public class AlienPlayerController : MonoBehaviour
             AnimationClip randomWalkClip = stateAnimation.clips[clipIndex];
             
             GetComponent<Animation>().CrossFade(randomWalkClip.name, animationFading);
+            
+            PlayAnimationSound(stateAnimation); 
         }
-        
-        // stateAnimation is null when Walk has no entry.
-        PlayAnimationSound(stateAnimation); 
     }
     
     void DoLand()

@@ -21,14 +21,18 @@ public class AlienPlayerSounds : MonoBehaviour
     AlienPlayerController playerController;
     Player player;
     
-    void Start()
+    void OnEnable()
     {
-        playerController = GetComponent<AlienPlayerController>();
         player = GetComponent<Player>();
 
         player.onPlayerHealed += HandleonPlayerHealed;    
         player.onPlayerReloaded += HandleonPlayerReloaded;
         player.onHealthDecrease += HandleonHealthDecrease;
+    }
+    
+    void Start()
+    {
+        playerController = GetComponent<AlienPlayerController>();
         
         isIdle = false;
     }

@@ -16,10 +16,14 @@ public class BindPrefInt : MonoBehaviour
         {
             this.textFormat = this.label.text;
         }
-        // Subscribed but never removed, so the static event keeps a reference after this component
-        // is destroyed.
+        // Removed in OnDestroy, so the static event keeps no destroyed component.
         PlayerPrefsExt.onPrefChanged += new PlayerPrefsExt.PrefChanged(this.HandleonPrefChanged);
         this.UpdateText();
+    }
+
+    private void OnDestroy()
+    {
+        PlayerPrefsExt.onPrefChanged -= new PlayerPrefsExt.PrefChanged(this.HandleonPrefChanged);
     }
 
     private void HandleonPrefChanged(PlayerPrefsExt.PrefKeys key, string newValue)

@@ -8,7 +8,7 @@ public class DespawnOnIdle : MonoBehaviour
 	
 	Vector3 lastPosition;
 	
-	int calculationAmount;
+	int calculationAmount = MeasuresTillSleep;
 	
 	const int MeasuresTillSleep = 10;
 	const float DistanceError = 0.1f;
@@ -23,8 +23,7 @@ public class DespawnOnIdle : MonoBehaviour
 	void Update()
 	{
 		// Waits for 10 consecutive frames of moving less than 0.1 before starting the despawn
-		// countdown. The count starts at 0, so the first still frame goes negative and skips the
-		// check until some movement resets it.
+		// countdown.
 		if (!allowInteraction)
 		{		
 			if (Vector3.Distance(lastPosition, transform.position) < DistanceError)

@@ -139,7 +139,7 @@ public class GoatCamera : MonoBehaviour
             Vector3 newPos = target.position + target.rotation * Quaternion.Euler(angleOffset.y * cameraTouchTurnRatio.y, angleOffset.x * cameraTouchTurnRatio.x, 0) * positionOffset;
             // Time-scaled interpolation gives exponential-like catch-up. A factor of 3 at 60 fps
             // moves about 5% of the gap per frame.
-            transform.position = Vector3.Slerp(transform.position, newPos, (Time.smoothDeltaTime * followSmoothing));
+            transform.position = Vector3.Lerp(transform.position, newPos, (Time.smoothDeltaTime * followSmoothing));
             
             // make the camera look at the player
             Quaternion newRot = Quaternion.LookRotation(targetPos + lookAtOffset - transform.position);

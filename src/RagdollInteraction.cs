@@ -5,7 +5,7 @@ public class RagdollInteraction : MonoBehaviour
 {
     private bool allowInteraction;
     private Vector3 lastPosition;
-    private int calculationAmount;
+    private int calculationAmount = MeasuresTillSleep;
     private float despawnTimeCheck;
     private const int MeasuresTillSleep = 10;
     private const float DistanceError = 0.1f;

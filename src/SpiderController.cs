@@ -11,11 +11,11 @@ public class SpiderController : MonoBehaviour
 
     private void Start()
     {
-        // Destroy is deferred to the end of the frame, so the index below still runs. With an
-        // empty array it throws.
+        // Destroy is deferred to the end of the frame, so it returns here.
         if (this.walkPoints.Length < 2) {
             Debug.LogWarning("SpiderController > need at least 2 points to play");
             Object.Destroy(this.gameObject);
+            return;
         }
         this.targetPoint = this.walkPoints[targetPointIndex];
     }
@@ -37,9 +37,9 @@ public class SpiderController : MonoBehaviour
             else
             {
                 this.transform.position = this.transform.position + this.transform.forward * this.walkSpeed * Time.deltaTime;
-                // Counts a point as reached within one fixed step of travel. With walkSpeed 5 and
-                // a 0.02 step that is 0.1 units.
-                if ((double) Vector3.Distance(this.transform.position, this.targetPoint.position) < (double) this.walkSpeed * (double) Time.fixedDeltaTime)
+                // Counts a point as reached within one frame's step of travel, so a long frame
+                // can't step over it.
+                if ((double) Vector3.Distance(this.transform.position, this.targetPoint.position) < (double) this.walkSpeed * (double) Time.deltaTime)
                 {
                     ++this.targetPointIndex;
                     if (this.targetPointIndex >= this.walkPoints.Length)

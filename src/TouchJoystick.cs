@@ -37,9 +37,13 @@ public class TouchJoystick : MonoBehaviour {
 
 		if(thumbDrag == true) {
 			
-			// Falls back to the mouse position when the id is negative or no longer a valid touch
-			// index.
-			Vector3 point = GetRelativeMousePosition((touchID < 0 || touchID >= Input.touchCount) ? (Vector2)Input.mousePosition : Input.GetTouch(touchID).position);
+			// Follows the touch whose finger pressed the thumb; falls back to the mouse position when
+			// the id is negative or no touch has it.
+			Vector2 screenPos = Input.mousePosition;
+			for (int i = 0; i < Input.touchCount; i++) {
+				if (Input.GetTouch(i).fingerId == touchID) screenPos = Input.GetTouch(i).position;
+			}
+			Vector3 point = GetRelativeMousePosition(screenPos);
 			float tLength = point.magnitude;				// Get the length of the vector
 			
 			if(tLength > radius) {							// If the vector is bigger than the joystick clamp it

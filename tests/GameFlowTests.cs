@@ -191,6 +191,10 @@ public class GameFlowTests {
         Assert.Equal("Highscore: 0", label.text);
         PlayerPrefsExt.SetInt(Key.Highscore, 42);
         Assert.Equal("Highscore: 42", label.text);
+        Object.Destroy(label.gameObject);
+        Host.Frame();
+        PlayerPrefsExt.SetInt(Key.Highscore, 7);
+        Assert.Equal("Highscore: 42", label.text);
         Play.Reset();
         UIButton button = null;
         GameObject lockIcon = null;

@@ -42,6 +42,14 @@ public class PlayerTests {
         Assert.False(VirtualInput.GetButtonDown(VirtualInput.Button.Fire));
         Assert.Equal(1f, pad.joystick.axis.x, 3);
         Assert.Equal(50f, pad.joystick.thumb.transform.localPosition.x, 3);
+        UICamera.currentTouchID = 1;
+        pad.joystick.OnThumbPress();
+        Host.Touches(new Touch { fingerId = 0 }, new Touch { fingerId = 1, position = new Vector2(765f, 385f) });
+        Host.Frame();
+        Assert.Equal(0.25f, pad.joystick.axis.x, 3);
+        Host.Touches(new Touch { fingerId = 1, position = new Vector2(765f, 385f) });
+        Host.Frame();
+        Assert.Equal(0.25f, pad.joystick.axis.x, 3);
         pad.joystick.OnThumbRelease();
         pad.fireButton.state = UIButtonColor.State.Normal;
         Host.Frame();
@@ -71,6 +79,22 @@ public class PlayerTests {
         Assert.Equal(Pattern.Idle, c.pattern);
         Assert.Equal("idle", Host.played.Last().name);
         Assert.Contains(forward, p => c.animations[1].clips.Contains(p));
+        AudioSource source = c.GetComponent<AudioSource>();
+        for (int i = 0; i < 2; i++) {
+            c.animations[i].sounds = new[] { Host.Asset<AudioClip>("Loop" + i, 1f) };
+            c.animations[i].loopSound = true;
+        }
+        Host.SetAxis("Vertical", 1f);
+        Host.Run(0.1f);
+        Assert.Equal("Loop1", source.clip.name);
+        Host.SetAxis("Vertical", 0f);
+        Host.Run(0.5f);
+        Assert.Equal(Pattern.Idle, c.pattern);
+        Assert.True(source.clip.name == "Loop0" && source.isPlaying);
+        c.animations = c.animations.Where(a => a.pattern != Pattern.Walk).ToArray();
+        Host.SetAxis("Vertical", 1f);
+        Host.Run(0.1f);
+        Assert.Empty(Host.errors);
     }
 
     [Fact]
@@ -94,6 +118,11 @@ public class PlayerTests {
         Assert.Equal(ground, c.transform.position.y, 0.01f);
         Assert.Equal(6, Count("attack"));
         Assert.Equal(6, Count("jump"));
+        c.gameObject.SetActive(false);
+        c.gameObject.SetActive(true);
+        Host.Press("Jump");
+        Host.Frame();
+        Assert.Equal(Pattern.Jump, c.pattern);        Host.Frame();
     }
 
     [Fact]

@@ -67,6 +67,9 @@ public class SpawnerTests {
         Host.Frame();
         Assert.True(all[0].gameObject.activeSelf);
         Assert.Null(all[0].transform.parent);
+        all[0].Kill();
+        Assert.False(all[0].gameObject.activeSelf);
+        Host.Frame();
         s.despawnProbability = 1f;
         s.despawnHeading = -2f;
         s.despawnDistance = 1000f;

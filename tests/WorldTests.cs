@@ -65,10 +65,8 @@ public class WorldTests {
         Assert.True(touched == null && killed == null && GameRoot.Game.score == 2);
         Near(push * 150f, rags[0].velocity);
         Near(Vector3.up * 150f, rags[1].velocity);
-        var g = Box(p);
+        var g = Box(p * 3f);
         g.AddComponent<RagdollInteraction>().despawnTimeout = 1f;
-        Host.Run(0.05f); // a touch before it rests would double the push checked below
-        Move(g, p * 3f);
         Host.Run(0.2f);
         Move(g, p);
         Near(Vector3.up * 50f + push * 150f, g.GetComponent<Rigidbody>().velocity);

@@ -80,6 +80,10 @@ namespace UnityEngine {
         public static void SetAxis(string name, float value) { Input.axes[name] = value; }
         public static void Press(string button) { Input.down.Add(button); }
         public static void Mouse(Vector3 position) { Input.mousePosition = position; }
+        public static void Touches(params Touch[] touches) {
+            Input.touches.Clear();
+            Input.touches.AddRange(touches);
+        }
         public static void MouseButton(bool pressed) {
             if (pressed) Input.mouseDown = true; else Input.mouseUp = true;
         }
@@ -230,7 +234,7 @@ namespace UnityEngine {
                 c.dying = true;
                 Sync(c);
                 c.gameObject.components.Remove(c);
-                c.destroyed = true;
+                Gone(c);
                 return;
             }
             go.dying = true;
@@ -241,9 +245,15 @@ namespace UnityEngine {
 
         static void Finish(GameObject go) {
             foreach (Transform child in go.transform.children.ToArray()) Finish(child.gameObject);
-            foreach (Component c in go.components) c.destroyed = true;
+            foreach (Component c in go.components) Gone(c);
             go.destroyed = true;
             objects.Remove(go);
+        }
+
+        // OnDestroy reaches the scripts that were awoken, as in Unity.
+        static void Gone(Component c) {
+            if (c is MonoBehaviour mb && mb.awoken) Call(mb, "OnDestroy");
+            c.destroyed = true;
         }
 
         // Instantiate: copies the object with its children and components; references to its own parts point into the copy.

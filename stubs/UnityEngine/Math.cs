@@ -46,13 +46,6 @@ public struct Vector3 {
         float d = MathF.Sqrt(a.sqrMagnitude * b.sqrMagnitude);
         return d < 1e-15f ? 0f : MathF.Acos(Mathf.Clamp(Dot(a, b) / d, -1f, 1f)) * Mathf.Rad2Deg;
     }
-    public static Vector3 Slerp(Vector3 a, Vector3 b, float t) {
-        t = Mathf.Clamp01(t);
-        float la = a.magnitude, lb = b.magnitude, ang = Angle(a, b);
-        if (la * lb < 1e-12f || ang < 1e-3f) return Lerp(a, b, t);
-        Vector3 axis = ang > 179.9f ? Cross(a, Mathf.Abs(a.x) < 0.9f * la ? right : up) : Cross(a, b);
-        return Quaternion.AngleAxis(ang * t, axis) * (a / la) * (la + (lb - la) * t);
-    }
     public override string ToString() => ToString("F2");
     public string ToString(string f) => Mathf.Fmt(f, x, y, z);
 }

@@ -16,6 +16,7 @@ namespace UnityEngine {
     }
 
     public struct Touch {
+        public int fingerId;
         public Vector2 position;
     }
 
@@ -23,16 +24,16 @@ namespace UnityEngine {
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static readonly HashSet<string> down = new HashSet<string>();
         internal static bool mouseDown, mouseUp;
+        internal static readonly List<Touch> touches = new List<Touch>();
 
         public static Vector3 mousePosition { get; internal set; }
-        // The host feeds no touches: the mouse stands in for them.
-        public static int touchCount { get { return 0; } }
+        public static int touchCount { get { return touches.Count; } }
 
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float value) ? value : 0f; }
         public static bool GetButtonDown(string buttonName) { return down.Contains(buttonName); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
-        public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index)); }
+        public static Touch GetTouch(int index) { return touches[index]; }
 
         internal static void EndFrame() {
             down.Clear();
@@ -42,6 +43,7 @@ namespace UnityEngine {
         internal static void Clear() {
             EndFrame();
             axes.Clear();
+            touches.Clear();
             mousePosition = Vector3.zero;
         }
     }
