@@ -44,10 +44,11 @@ public class PlayerTests {
         Assert.Equal(50f, pad.joystick.thumb.transform.localPosition.x, 3);
         UICamera.currentTouchID = 1;
         pad.joystick.OnThumbPress();
-        Host.Touches(new Touch { fingerId = 0 }, new Touch { fingerId = 1, position = new Vector2(765f, 385f) });
+        Touch thumb = new Touch { fingerId = 1, position = new Vector2(765f, 385f) };
+        Host.Touches(new Touch { fingerId = 0 }, thumb);
         Host.Frame();
         Assert.Equal(0.25f, pad.joystick.axis.x, 3);
-        Host.Touches(new Touch { fingerId = 1, position = new Vector2(765f, 385f) });
+        Host.Touches(thumb);
         Host.Frame();
         Assert.Equal(0.25f, pad.joystick.axis.x, 3);
         pad.joystick.OnThumbRelease();
@@ -122,7 +123,8 @@ public class PlayerTests {
         c.gameObject.SetActive(true);
         Host.Press("Jump");
         Host.Frame();
-        Assert.Equal(Pattern.Jump, c.pattern);        Host.Frame();
+        Assert.Equal(Pattern.Jump, c.pattern);
+        Host.Frame(); // releases Jump, which VirtualInput would otherwise carry into the next test
     }
 
     [Fact]
