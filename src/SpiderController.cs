@@ -11,10 +11,11 @@ public class SpiderController : MonoBehaviour
 
     private void Start()
     {
-        // Destroy is deferred to the end of the frame, so it returns here.
+        // Destroy is deferred to the end of the frame, so it also stops this frame's Update.
         if (this.walkPoints.Length < 2) {
             Debug.LogWarning("SpiderController > need at least 2 points to play");
             Object.Destroy(this.gameObject);
+            this.enabled = false;
             return;
         }
         this.targetPoint = this.walkPoints[targetPointIndex];

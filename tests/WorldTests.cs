@@ -238,9 +238,12 @@ public class WorldTests {
         Near(new Vector3(1.8f, 2.4f, 0f), path.transform.position, 0.15f);
         Host.Run(1f);
         Assert.InRange(spider.transform.position.z, 1f, 4f);
+        var lone = New<SpiderController>();
+        lone.GetComponent<Rigidbody>().isKinematic = true;
+        lone.walkPoints = new[] { spider.walkPoints[0] };
         spider.GetComponent<Rigidbody>().isKinematic = false;
         Host.Frame();
-        Assert.True(spider == null);
+        Assert.True(spider == null && lone == null && Host.errors.Count == 0);
     }
 
     [Fact]
