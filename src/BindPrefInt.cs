@@ -17,13 +17,13 @@ public class BindPrefInt : MonoBehaviour
             this.textFormat = this.label.text;
         }
         // Removed in OnDestroy, so the static event keeps no destroyed component.
-        PlayerPrefsExt.onPrefChanged += new PlayerPrefsExt.PrefChanged(this.HandleonPrefChanged);
+        PlayerPrefsExt.onPrefChanged += this.HandleonPrefChanged;
         this.UpdateText();
     }
 
     private void OnDestroy()
     {
-        PlayerPrefsExt.onPrefChanged -= new PlayerPrefsExt.PrefChanged(this.HandleonPrefChanged);
+        PlayerPrefsExt.onPrefChanged -= this.HandleonPrefChanged;
     }
 
     private void HandleonPrefChanged(PlayerPrefsExt.PrefKeys key, string newValue)

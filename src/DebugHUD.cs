@@ -18,8 +18,7 @@ public class DebugHUD : MonoBehaviour
             Object.DontDestroyOnLoad(this.gameObject);
         }
         this._output = this.GetComponent<UILabel>();
-        // Unity overloads bool for objects, so this is a null or destroyed check.
-        if (!(bool) this._output)
+        if (this._output == null)
         {
             this._output = this.GetComponentInChildren<UILabel>();
         }
@@ -77,22 +76,21 @@ public class DebugHUD : MonoBehaviour
                 {
                     // Each category keeps only its newest text. A Hashtable does not promise any
                     // order for the lines it shows.
-                    _instance._debugCategories[(object) category] = (object) text;
+                    _instance._debugCategories[category] = text;
                     break;
                 }
             }
         }
         else
         {
-            _instance._debugCategories[(object) category] = (object) text;
+            _instance._debugCategories[category] = text;
         }
-        return;
     }
 
     private void Update()
     {
         string str = string.Empty;
-        foreach (string text in (IEnumerable) _instance._debugCategories.Values)
+        foreach (string text in _instance._debugCategories.Values)
         {
             str = str + text + "\n";
         }

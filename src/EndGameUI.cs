@@ -12,7 +12,7 @@ public class EndGameUI : MonoBehaviour
         // Star i is shown when score is above i, so a score of 2 lights stars 0 and 1. The stars
         // array needs at least 3 entries.
         for(int starIndex = 0; starIndex < 3; ++starIndex) {
-            this.stars[starIndex].SetActive((double) score > starIndex);
+            this.stars[starIndex].SetActive(score > starIndex);
         }
         switch (endType) {
             case GameManager.EndGameType.Die:

@@ -145,18 +145,18 @@ public class GameState : StateBase {
             foreach (Task task in GameRoot.Game.currentMission.tasks) {
                 // Each EnterState adds handlers again; without a ClearMission in between, every
                 // task event would be handled twice.
-                task.onTaskComplete += new Task.ProgressEventDelegate(HandleonTaskComplete);
-                task.onTaskProgress += new Task.ProgressEventDelegate(HandleonTaskProgress);
+                task.onTaskComplete += HandleonTaskComplete;
+                task.onTaskProgress += HandleonTaskProgress;
             }
         }
         if (GameRoot.instance != null) {
-            GameRoot.Game.onAchievementChange += new GameManager.AchievementDelegate(HandleonAchievementChange);
-            GameRoot.Game.onAchievementComplete += new GameManager.AchievementDelegate(HandleonAchievementComplete);
+            GameRoot.Game.onAchievementChange += HandleonAchievementChange;
+            GameRoot.Game.onAchievementComplete += HandleonAchievementComplete;
         }
-        GameRoot.Game.onHitScoringObject += new GameManager.HitDelegate(HandleonHitScoringObject);
-        GameRoot.Game.onGameEnd += new GameManager.GameEndDelegate(HandleonGameEnd);
-        GameRoot.Game.onGamePaused += new GameManager.SimpleEventDelegate(HandleonGamePaused);
-        GameRoot.Game.onGameUnpaused += new GameManager.SimpleEventDelegate(HandleonGameUnpaused);
+        GameRoot.Game.onHitScoringObject += HandleonHitScoringObject;
+        GameRoot.Game.onGameEnd += HandleonGameEnd;
+        GameRoot.Game.onGamePaused += HandleonGamePaused;
+        GameRoot.Game.onGameUnpaused += HandleonGameUnpaused;
         OnMissionStart();
         StartPlaying();
     }
@@ -214,12 +214,12 @@ public class GameState : StateBase {
     /// </summary>
     private void OnDisable() {
         if (GameRoot.instance != null) {
-            GameRoot.Game.onHitScoringObject -= new GameManager.HitDelegate(HandleonHitScoringObject);
-            GameRoot.Game.onGameEnd -= new GameManager.GameEndDelegate(HandleonGameEnd);
-            GameRoot.Game.onGamePaused -= new GameManager.SimpleEventDelegate(HandleonGamePaused);
-            GameRoot.Game.onGameUnpaused -= new GameManager.SimpleEventDelegate(HandleonGameUnpaused);
-            GameRoot.Game.onAchievementChange -= new GameManager.AchievementDelegate(HandleonAchievementChange);
-            GameRoot.Game.onAchievementComplete -= new GameManager.AchievementDelegate(HandleonAchievementComplete);
+            GameRoot.Game.onHitScoringObject -= HandleonHitScoringObject;
+            GameRoot.Game.onGameEnd -= HandleonGameEnd;
+            GameRoot.Game.onGamePaused -= HandleonGamePaused;
+            GameRoot.Game.onGameUnpaused -= HandleonGameUnpaused;
+            GameRoot.Game.onAchievementChange -= HandleonAchievementChange;
+            GameRoot.Game.onAchievementComplete -= HandleonAchievementComplete;
         }
     }
     /// <summary>
@@ -235,8 +235,8 @@ public class GameState : StateBase {
         // Safe to run more than once: removing a handler that is not subscribed does nothing.
         if (GameRoot.Game.currentMission.missionType == Mission.MissionType.Tasks) {
             foreach (Task task in GameRoot.Game.currentMission.tasks) {
-                task.onTaskComplete -= new Task.ProgressEventDelegate(HandleonTaskComplete);
-                task.onTaskProgress -= new Task.ProgressEventDelegate(HandleonTaskProgress);
+                task.onTaskComplete -= HandleonTaskComplete;
+                task.onTaskProgress -= HandleonTaskProgress;
             }
         }
         hudScreen.SetActive(false);

@@ -19,10 +19,10 @@ public class HUDFPS : MonoBehaviour
         // gives 0 while paused.
         this.accum += Time.timeScale / Time.unscaledDeltaTime;
         ++this.frames;
-        if ((double) this.timeleft <= 0.0)
+        if (this.timeleft <= 0f)
         {
-            float num = this.accum / (float) this.frames;
-            string text = string.Format("{0:F2} FPS", (object) num);
+            float num = this.accum / this.frames;
+            string text = string.Format("{0:F2} FPS", num);
             DebugHUD.Log("FPS", text);
             this.timeleft = this.updateInterval;
             this.accum = 0.0f;

@@ -9,7 +9,7 @@ public class KillTask : Task {
     public override void Activate() {
         base.Activate();
         if (GameRoot.instance != null) {
-            GameRoot.Game.onHitScoringObject += new GameManager.HitDelegate(HandleonHitScoringObject);
+            GameRoot.Game.onHitScoringObject += HandleonHitScoringObject;
         }
     }
     private void HandleonHitScoringObject(ScoringObject objectRef, int score) {
@@ -22,7 +22,7 @@ public class KillTask : Task {
     public override void Deactivate() {
         base.Deactivate();
         if (GameRoot.instance != null) {
-            GameRoot.Game.onHitScoringObject -= new GameManager.HitDelegate(HandleonHitScoringObject);
+            GameRoot.Game.onHitScoringObject -= HandleonHitScoringObject;
         }
     }
     public override string GetStringData() {

@@ -164,7 +164,7 @@ public class NavAISpawner : MonoBehaviour {
 			zombie.transform.position = position;
 			zombie.SetActive(true);
 		} else {
-			zombie = (GameObject)Instantiate(zombiePrefab[Random.Range(0, zombiePrefab.Length)], position, Quaternion.AngleAxis(Random.Range(0f, 360f), Vector3.up));		
+			zombie = Instantiate(zombiePrefab[Random.Range(0, zombiePrefab.Length)], position, Quaternion.AngleAxis(Random.Range(0f, 360f), Vector3.up));		
 		}
 
 		//attach to damage manager callbacks

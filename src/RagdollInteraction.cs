@@ -40,7 +40,7 @@ public class RagdollInteraction : MonoBehaviour
         {
             // Counts frames in which the body moved less than 0.1 units. Any larger move restarts
             // the count at 10, so it needs ten still frames in a row to become interactive.
-            if ((double) Vector3.Distance(this.lastPosition, this.transform.position) < 0.100000001490116)
+            if (Vector3.Distance(this.lastPosition, this.transform.position) < DistanceError)
             {
                 --this.calculationAmount;
             }

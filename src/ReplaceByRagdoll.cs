@@ -12,11 +12,11 @@ public class ReplaceByRagdoll : MonoBehaviour {
 
     private void OnEnable() {
         if(this.parentObject != null) {
-            this.parentObject.onDeath += new DamageManager.DeathDelegate(this.HandleonDeath);
+            this.parentObject.onDeath += this.HandleonDeath;
         }
         this.selfDamageManager = GetComponent<DamageManager>();
         if(this.selfDamageManager != null) {
-            this.selfDamageManager.onDeath += new DamageManager.DeathDelegate(this.HandleonDeath);
+            this.selfDamageManager.onDeath += this.HandleonDeath;
         }
         // Re-enabling resets the guard, so a pooled object can be replaced again.
         this.alreadyReplaced = false;
@@ -24,10 +24,10 @@ public class ReplaceByRagdoll : MonoBehaviour {
 
     private void OnDisable() {
         if(this.parentObject != null) {
-            this.parentObject.onDeath -= new DamageManager.DeathDelegate(this.HandleonDeath);
+            this.parentObject.onDeath -= this.HandleonDeath;
         }
         if(this.selfDamageManager != null) {
-            this.selfDamageManager.onDeath -= new DamageManager.DeathDelegate(this.HandleonDeath);
+            this.selfDamageManager.onDeath -= this.HandleonDeath;
         }
     }
 
@@ -54,7 +54,7 @@ public class ReplaceByRagdoll : MonoBehaviour {
         // Set before anything else so that onDeath raised by Kill() below returns at once instead
         // of spawning a second ragdoll.
         this.alreadyReplaced = true;
-        GameObject gameObject = (GameObject) Instantiate(this.ragdoll);
+        GameObject gameObject = Instantiate(this.ragdoll);
         if (this.matchParent) {
             gameObject.transform.parent = this.transform.parent;
             // With matchParent the prefab's own position is kept as an offset from this object's
@@ -75,10 +75,10 @@ public class ReplaceByRagdoll : MonoBehaviour {
         if(parentObject != null) {
             // Handlers are removed before Kill() so this object does not handle its own death
             // event.
-            this.parentObject.onDeath -= new DamageManager.DeathDelegate(this.HandleonDeath);
+            this.parentObject.onDeath -= this.HandleonDeath;
         }
         if(selfDamageManager != null) {
-            this.selfDamageManager.onDeath -= new DamageManager.DeathDelegate(this.HandleonDeath);
+            this.selfDamageManager.onDeath -= this.HandleonDeath;
             selfDamageManager.Kill();
         }
         // With manualDestroy this object is left alive after it spawns the ragdoll.

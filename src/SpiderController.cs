@@ -31,7 +31,7 @@ public class SpiderController : MonoBehaviour
             Vector3 targetDirection = this.targetPoint.position - this.transform.position;
             targetDirection = targetDirection.normalized;
             float num = Vector3.Angle(targetDirection, this.transform.forward);
-            if ((double)Mathf.Abs(num) > 0.100000001490116)
+            if (Mathf.Abs(num) > 0.1f)
             {
                 this.transform.rotation = Quaternion.RotateTowards(this.transform.rotation,  Quaternion.LookRotation(targetDirection), this.turnSpeed * Time.deltaTime);
             }
@@ -40,7 +40,7 @@ public class SpiderController : MonoBehaviour
                 this.transform.position = this.transform.position + this.transform.forward * this.walkSpeed * Time.deltaTime;
                 // Counts a point as reached within one frame's step of travel, so a long frame
                 // can't step over it.
-                if ((double) Vector3.Distance(this.transform.position, this.targetPoint.position) < (double) this.walkSpeed * (double) Time.deltaTime)
+                if (Vector3.Distance(this.transform.position, this.targetPoint.position) < this.walkSpeed * Time.deltaTime)
                 {
                     ++this.targetPointIndex;
                     if (this.targetPointIndex >= this.walkPoints.Length)

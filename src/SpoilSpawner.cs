@@ -15,7 +15,7 @@ public class SpoilSpawner : MonoBehaviour
     private void OnEnable()
     {
         if(GameRoot.instance != null) {
-            GameRoot.Game.onHitScoringObject += new GameManager.HitDelegate(this.HandleonHitScoringObject);
+            GameRoot.Game.onHitScoringObject += this.HandleonHitScoringObject;
         }
         if(this.spawnEffect != null) {
             this.spawnEffect.SetActive(false);
@@ -38,7 +38,7 @@ public class SpoilSpawner : MonoBehaviour
     private void OnDisable()
     {
         if(GameRoot.instance != null) {
-            GameRoot.Game.onHitScoringObject -= new GameManager.HitDelegate(this.HandleonHitScoringObject);
+            GameRoot.Game.onHitScoringObject -= this.HandleonHitScoringObject;
         }
     }
 
@@ -68,7 +68,7 @@ public class SpoilSpawner : MonoBehaviour
         this.spoilSpawned = true;
         // spoilPrefabs must not be empty, and spawnPoint must be assigned.
         ScoringObject scoringObject = this.spoilPrefabs[UnityEngine.Random.Range(0, this.spoilPrefabs.Length)];
-        GameObject gameObject = (GameObject) UnityEngine.Object.Instantiate(scoringObject.gameObject);
+        GameObject gameObject = UnityEngine.Object.Instantiate(scoringObject.gameObject);
         gameObject.transform.parent = this.transform;
         gameObject.transform.position = this.spawnPoint.position;
         if(withEffect && this.spawnEffect != null) {

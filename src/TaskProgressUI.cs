@@ -27,7 +27,7 @@ public class TaskProgressUI : MonoBehaviour
 
     public void Update()
     {
-        if (this.gameObject.activeSelf && this.isShown && (double)Time.time - (double)this.timeShown >= (double)this.hideTimeout)
+        if (this.gameObject.activeSelf && this.isShown && Time.time - this.timeShown >= this.hideTimeout)
         {
             this.Hide();
         }

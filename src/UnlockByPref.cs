@@ -15,12 +15,12 @@ public class UnlockByPref : MonoBehaviour
 
     private void OnEnable()
     {
-        PlayerPrefsExt.onPrefChanged += new PlayerPrefsExt.PrefChanged(this.HandleonPrefChanged);
+        PlayerPrefsExt.onPrefChanged += this.HandleonPrefChanged;
     }
 
     private void OnDisable()
     {
-        PlayerPrefsExt.onPrefChanged -= new PlayerPrefsExt.PrefChanged(this.HandleonPrefChanged);
+        PlayerPrefsExt.onPrefChanged -= this.HandleonPrefChanged;
     }
 
     private void HandleonPrefChanged(PlayerPrefsExt.PrefKeys key, string newValue)

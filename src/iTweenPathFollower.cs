@@ -23,7 +23,7 @@ public class iTweenPathFollower : MonoBehaviour
             {
                 time = this.followTime;
             }
-            else if (this.followType == FollowType.Speed && this.pathRef.nodeCount > 1 && (double) this.followSpeed != 0.0)
+            else if (this.followType == FollowType.Speed && this.pathRef.nodeCount > 1 && this.followSpeed != 0f)
             {
                 float num = 0.0f;
                 Vector3 node = this.pathRef.nodes[0];
@@ -36,7 +36,7 @@ public class iTweenPathFollower : MonoBehaviour
                 // takes 3 seconds.
                 time = num / this.followSpeed;
             }
-            iTween.MoveTo(this.gameObject, iTween.Hash("path", (object) this.pathRef.nodes.ToArray(), "time", (object) time, "loopType", (object) "loop", "easetype", (object) this.easing, "orientToPath", (object) this.orientToPath));
+            iTween.MoveTo(this.gameObject, iTween.Hash("path", this.pathRef.nodes.ToArray(), "time", time, "loopType", "loop", "easetype", this.easing, "orientToPath", this.orientToPath));
         }
     }
 
