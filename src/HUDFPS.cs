@@ -21,8 +21,8 @@ public class HUDFPS : MonoBehaviour
         ++this.frames;
         if (this.timeleft <= 0f)
         {
-            float num = this.accum / this.frames;
-            string text = string.Format("{0:F2} FPS", num);
+            float fps = this.accum / this.frames;
+            string text = string.Format("{0:F2} FPS", fps);
             DebugHUD.Log("FPS", text);
             this.timeleft = this.updateInterval;
             this.accum = 0.0f;

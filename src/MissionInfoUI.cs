@@ -6,7 +6,7 @@ public class MissionInfoUI : MonoBehaviour
 
     public void FillData(Mission mission) {
         // Slots beyond the mission's task count are hidden. Shown slots are not re-activated here.
-        for(int index = tasks.Length, taskIndex = 0; taskIndex < index; ++taskIndex) {
+        for(int taskIndex = 0; taskIndex < tasks.Length; ++taskIndex) {
             if(taskIndex < mission.tasks.Length) {
                 tasks[taskIndex].FillData(mission.tasks[taskIndex]);
             }

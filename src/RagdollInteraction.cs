@@ -22,16 +22,16 @@ public class RagdollInteraction : MonoBehaviour
         if (this.allowInteraction)
         {
             this.despawnTimeCheck -= Time.deltaTime;
-            float num = 0f;
+            float heading = 0f;
             // Without a GameRoot the heading stays 0, which passes the heading test for any
             // despawnHeading of zero or more.
             if(GameRoot.instance != null) {
-                num = Player.GetTargetHeading(this.transform.position);
+                heading = Player.GetTargetHeading(this.transform.position);
             }
             // A despawnTimeout of zero turns despawning off. Otherwise the object is destroyed
             // only after the timeout runs out and while the heading from Player.GetTargetHeading
             // is at or below despawnHeading.
-            if (this.despawnTimeCheck <= 0f && this.despawnTimeout != 0f && num <= this.despawnHeading)
+            if (this.despawnTimeCheck <= 0f && this.despawnTimeout != 0f && heading <= this.despawnHeading)
             {
                 Object.Destroy(base.gameObject);
             }
@@ -78,10 +78,10 @@ public class RagdollInteraction : MonoBehaviour
             // Turning interaction off restarts the stillness count, so one rest period allows only
             // one push.
             this.allowInteraction = false;
-            Vector3 vector3 = (this.transform.position - other.transform.position).normalized;
+            Vector3 direction = (this.transform.position - other.transform.position).normalized;
             // VelocityChange ignores mass. Every ragdoll gets 50 units up plus 150 units away from
             // the player.
-            Vector3 force = Vector3.up * 50f + vector3 * 150f;
+            Vector3 force = Vector3.up * 50f + direction * 150f;
             this.GetComponent<Rigidbody>().AddForce(force, ForceMode.VelocityChange);
         }
     }

@@ -54,23 +54,23 @@ public class ReplaceByRagdoll : MonoBehaviour {
         // Set before anything else so that onDeath raised by Kill() below returns at once instead
         // of spawning a second ragdoll.
         this.alreadyReplaced = true;
-        GameObject gameObject = Instantiate(this.ragdoll);
+        GameObject ragdollObject = Instantiate(this.ragdoll);
         if (this.matchParent) {
-            gameObject.transform.parent = this.transform.parent;
+            ragdollObject.transform.parent = this.transform.parent;
             // With matchParent the prefab's own position is kept as an offset from this object's
             // position, and its rotation is left unchanged.
-            gameObject.transform.position = gameObject.transform.position + this.transform.position;
+            ragdollObject.transform.position = ragdollObject.transform.position + this.transform.position;
         }
         else {
-            gameObject.transform.rotation = this.transform.rotation;
-            gameObject.transform.position = this.transform.position;
+            ragdollObject.transform.rotation = this.transform.rotation;
+            ragdollObject.transform.position = this.transform.position;
         }
-        gameObject.GetComponent<Renderer>().material = this.sourceRenderer.material;
+        ragdollObject.GetComponent<Renderer>().material = this.sourceRenderer.material;
         Vector3 force = pushDirection * 150f;
-        gameObject.GetComponent<Rigidbody>().AddForce(force, ForceMode.VelocityChange);
+        ragdollObject.GetComponent<Rigidbody>().AddForce(force, ForceMode.VelocityChange);
         if(GameRoot.instance != null && this.GetComponent<Collider>() != null) {
             GameRoot.Sound.GenerateSoundForCollider(this.GetComponent<Collider>(), this.transform.position);
-            GameRoot.Game.HitScoringObject(gameObject.GetComponent<ScoringObject>());
+            GameRoot.Game.HitScoringObject(ragdollObject.GetComponent<ScoringObject>());
         }
         if(parentObject != null) {
             // Handlers are removed before Kill() so this object does not handle its own death

@@ -30,8 +30,8 @@ public class SpiderController : MonoBehaviour
         } else {
             Vector3 targetDirection = this.targetPoint.position - this.transform.position;
             targetDirection = targetDirection.normalized;
-            float num = Vector3.Angle(targetDirection, this.transform.forward);
-            if (Mathf.Abs(num) > 0.1f)
+            float angle = Vector3.Angle(targetDirection, this.transform.forward);
+            if (Mathf.Abs(angle) > 0.1f)
             {
                 this.transform.rotation = Quaternion.RotateTowards(this.transform.rotation,  Quaternion.LookRotation(targetDirection), this.turnSpeed * Time.deltaTime);
             }

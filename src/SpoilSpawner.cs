@@ -68,12 +68,12 @@ public class SpoilSpawner : MonoBehaviour
         this.spoilSpawned = true;
         // spoilPrefabs must not be empty, and spawnPoint must be assigned.
         ScoringObject scoringObject = this.spoilPrefabs[UnityEngine.Random.Range(0, this.spoilPrefabs.Length)];
-        GameObject gameObject = UnityEngine.Object.Instantiate(scoringObject.gameObject);
-        gameObject.transform.parent = this.transform;
-        gameObject.transform.position = this.spawnPoint.position;
+        GameObject spoil = UnityEngine.Object.Instantiate(scoringObject.gameObject);
+        spoil.transform.parent = this.transform;
+        spoil.transform.position = this.spawnPoint.position;
         if(withEffect && this.spawnEffect != null) {
             this.spawnEffect.SetActive(true);
         }
-        this.spawned = gameObject.GetComponent<ScoringObject>();
+        this.spawned = spoil.GetComponent<ScoringObject>();
     }
 }

@@ -38,19 +38,19 @@ public class UnlockByPref : MonoBehaviour
 
     private void UpdateState()
     {
-        int num = PlayerPrefsExt.GetInt(this.prefKey, 0);
+        int value = PlayerPrefsExt.GetInt(this.prefKey, 0);
         // Needs a UIButton on the same object, or the next assignment throws.
-        UIButton component = this.GetComponent<UIButton>();
+        UIButton button = this.GetComponent<UIButton>();
         // Example: with minUnlockValue 1000, a stored 999 stays locked and 1000 unlocks.
-        this.locked = num < this.minUnlockValue;
-        component.isEnabled = !this.locked;
-        foreach (GameObject gameObject in this.showWhenLocked)
+        this.locked = value < this.minUnlockValue;
+        button.isEnabled = !this.locked;
+        foreach (GameObject element in this.showWhenLocked)
         {
-            gameObject.SetActive(this.locked);
+            element.SetActive(this.locked);
         }
-        foreach (GameObject gameObject in this.showWhenUnlocked)
+        foreach (GameObject element in this.showWhenUnlocked)
         {
-            gameObject.SetActive(!this.locked);
+            element.SetActive(!this.locked);
         }
     }
 }

@@ -25,16 +25,16 @@ public class iTweenPathFollower : MonoBehaviour
             }
             else if (this.followType == FollowType.Speed && this.pathRef.nodeCount > 1 && this.followSpeed != 0f)
             {
-                float num = 0.0f;
+                float length = 0.0f;
                 Vector3 node = this.pathRef.nodes[0];
                 for (int index = 1; index < this.pathRef.nodeCount; ++index)
                 {
-                    num += Vector3.Distance(node, this.pathRef.nodes[index]);
+                    length += Vector3.Distance(node, this.pathRef.nodes[index]);
                     node = this.pathRef.nodes[index];
                 }
                 // Example: nodes 0,0,0 then 3,4,0 then 3,4,10 give a length of 15. At speed 5 that
                 // takes 3 seconds.
-                time = num / this.followSpeed;
+                time = length / this.followSpeed;
             }
             iTween.MoveTo(this.gameObject, iTween.Hash("path", this.pathRef.nodes.ToArray(), "time", time, "loopType", "loop", "easetype", this.easing, "orientToPath", this.orientToPath));
         }
