@@ -69,7 +69,7 @@ public class AlienPlayerSounds : MonoBehaviour
         }
 
         // The idle sound repeats every 15 s for as long as the player stays idle.
-        if (isIdle && (Time.time - lastIdleTime) >= 15)
+        if (isIdle && (Time.time - lastIdleTime) >= Config.IdleTimeSound)
         {
             GetComponent<AudioSource>().PlayOneShot(idle15);
             lastIdleTime = Time.time;

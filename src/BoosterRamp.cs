@@ -7,7 +7,7 @@ public class BoosterRamp : MonoBehaviour {
 	void OnTriggerEnter(Collider other){
 		// VelocityChange ignores mass, so every bike gains forceAmount units/s along its own
 		// forward axis.
-		if (other.tag == "Bike"){
+		if (other.tag == Config.BikeTag){
 			other.GetComponent<Rigidbody>().AddForce(other.transform.forward * forceAmount, ForceMode.VelocityChange);
 		}
 	}

@@ -21,10 +21,6 @@ public class Config {
     public const string PlayerTag = "Player";
     public const string Untagged = "Untagged";
     public const string BikeTag = "Bike";
-    /// <summary>
-    /// The Ragdoll and Player push values match the 50 and 150 literals used in RagdollInteraction
-    /// and ReplaceByRagdoll. Those scripts do not read these constants.
-    /// </summary>
     public const float RagdollOffTheGroundPower = 50f;
     public const float RagdollPushPower = 150f;
     public const float CarPushPower = 10f;

@@ -31,7 +31,7 @@ public class GoatCamera : MonoBehaviour
     {
         if (target == null && Application.isPlaying)
         {
-            GameObject p = GameObject.FindGameObjectWithTag("Player");
+            GameObject p = GameObject.FindGameObjectWithTag(Config.PlayerTag);
             if (p != null)
             {
                 target = p.transform;

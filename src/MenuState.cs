@@ -43,7 +43,7 @@ public class MenuState : StateBase {
         ChangeScreen(loadingScreen);
     }
     public void OpenProVersion() {
-        UnityEngine.Application.OpenURL("http://google.com");
+        UnityEngine.Application.OpenURL(Config.ProVersionUrl);
     }
     public void ShowProVersionPopup() {
         proVersionPopup.SetActive(true);

@@ -73,7 +73,7 @@ public class Player : MonoBehaviour {
 
 	public void Heal(){
 		// Heals 10% of maxHealth, cut down to an int: maxHealth 25 heals 2.
-		Heal ((int)(maxHealth * 0.1f));
+		Heal ((int)(maxHealth * Config.HealPercent));
 	}
 
 

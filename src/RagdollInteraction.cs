@@ -46,12 +46,12 @@ public class RagdollInteraction : MonoBehaviour
             }
             else
             {
-                this.calculationAmount = 10;
+                this.calculationAmount = MeasuresTillSleep;
             }
             if (this.calculationAmount == 0)
             {
                 this.allowInteraction = true;
-                this.calculationAmount = 10;
+                this.calculationAmount = MeasuresTillSleep;
                 this.despawnTimeCheck = this.despawnTimeout;
             }
         }
@@ -73,7 +73,7 @@ public class RagdollInteraction : MonoBehaviour
         {
             return;
         }
-        if (other.tag == "Player")
+        if (other.tag == Config.PlayerTag)
         {
             // Turning interaction off restarts the stillness count, so one rest period allows only
             // one push.
@@ -81,7 +81,7 @@ public class RagdollInteraction : MonoBehaviour
             Vector3 direction = (this.transform.position - other.transform.position).normalized;
             // VelocityChange ignores mass. Every ragdoll gets 50 units up plus 150 units away from
             // the player.
-            Vector3 force = Vector3.up * 50f + direction * 150f;
+            Vector3 force = Vector3.up * Config.RagdollOffTheGroundPower + direction * Config.RagdollPushPower;
             this.GetComponent<Rigidbody>().AddForce(force, ForceMode.VelocityChange);
         }
     }

@@ -41,7 +41,7 @@ public class ReplaceByRagdoll : MonoBehaviour {
         }
         // && binds tighter than ||, so a Player tag triggers on its own, and any other collider
         // needs a rigidbody faster than 5.
-        if(other.gameObject.tag == "Player" || other.GetComponent<Rigidbody>() != null && other.GetComponent<Rigidbody>().velocity.magnitude > 5f) {
+        if(other.gameObject.tag == Config.PlayerTag || other.GetComponent<Rigidbody>() != null && other.GetComponent<Rigidbody>().velocity.magnitude > 5f) {
             ReplaceNow((this.transform.position - other.transform.position).normalized);
         }
     }
@@ -66,7 +66,7 @@ public class ReplaceByRagdoll : MonoBehaviour {
             ragdollObject.transform.position = this.transform.position;
         }
         ragdollObject.GetComponent<Renderer>().material = this.sourceRenderer.material;
-        Vector3 force = pushDirection * 150f;
+        Vector3 force = pushDirection * Config.RagdollPushPower;
         ragdollObject.GetComponent<Rigidbody>().AddForce(force, ForceMode.VelocityChange);
         if(GameRoot.instance != null && this.GetComponent<Collider>() != null) {
             GameRoot.Sound.GenerateSoundForCollider(this.GetComponent<Collider>(), this.transform.position);

@@ -15,7 +15,7 @@ public class WakeOnTouch : MonoBehaviour {
 		}
 
 		// Becomes physical when the player touches it or on any impact above 5 units/s.
-		if (collision.gameObject.tag == "Player" || collision.relativeVelocity.magnitude > 5f){
+		if (collision.gameObject.tag == Config.PlayerTag || collision.relativeVelocity.magnitude > 5f){
 			GetComponent<Rigidbody>().isKinematic = false;
 			GetComponent<Rigidbody>().useGravity = true;
 			activated = true;
