@@ -17,8 +17,6 @@ public class GameState : StateBase {
     public UnityEngine.GameObject giraffeControls;
     public UnityEngine.GameObject bikeControls;
     private BikeController activeBikeController;
-    public GameState() {
-    }
     /// <summary>
     /// Raised at the end of OnMissionStart.
     /// </summary>
@@ -97,7 +95,6 @@ public class GameState : StateBase {
                 break;
             }
         }
-        return;
     }
     private void InstantiatePlayer(GameManager.PlayerType playerType) {
         Player prefab = null;
@@ -369,15 +366,11 @@ public class GameState : StateBase {
     public class PlayerBinding {
         public GameManager.PlayerType playerType;
         public Player prefab;
-        public PlayerBinding() {
-        }
     }
     [System.Serializable]
     public class EffectBinding {
         public ScoringObjectType objectType;
         public UnityEngine.GameObject effect;
-        public EffectBinding() {
-        }
     }
     [System.Serializable]
     public class MapSpecficElements {
@@ -386,8 +379,6 @@ public class GameState : StateBase {
         public int skySetup;
         public UnityEngine.GameObject[] prefabs;
         public int musicTrackIndex;
-        public MapSpecficElements() {
-        }
     }
     [System.Serializable]
     public class SkySetup {
@@ -397,8 +388,6 @@ public class GameState : StateBase {
         public UnityEngine.AudioClip music;
         public float linearFogStart;
         public float linearFogEnd;
-        public SkySetup() {
-        }
     }
     public delegate void SimpletEventDelegate();
 }

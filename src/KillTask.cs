@@ -4,8 +4,6 @@
 /// </summary>
 public class KillTask : Task {
     public ScoringObjectType scoringObjectTarget;
-    public KillTask() {
-    }
     public override void Activate() {
         base.Activate();
         if (GameRoot.instance != null) {

@@ -3,8 +3,6 @@ public class MenuState : StateBase {
     public UnityEngine.GameObject loadingScreen;
     public UnityEngine.GameObject proVersionPopup;
     private UnityEngine.GameObject currentScreen;
-    public MenuState() {
-    }
     public override void EnterState() {
         base.EnterState();
         UnityEngine.Debug.Log("MenuState > enter");

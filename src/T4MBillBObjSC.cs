@@ -6,6 +6,4 @@ public class T4MBillBObjSC : UnityEngine.MonoBehaviour {
     public UnityEngine.Renderer Render;
     [UnityEngine.HideInInspector]
     public UnityEngine.Transform Transf;
-    public T4MBillBObjSC() {
-    }
 }

@@ -1,8 +1,6 @@
 public class Task : UnityEngine.MonoBehaviour {
     public Task.TaskType taskType;
     public int amount;
-    public Task() {
-    }
     public event Task.ProgressEventDelegate onTaskProgress;
     public event Task.ProgressEventDelegate onTaskComplete;
     public int progress {
